@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.VR;
 using System;
+using VRStandardAssets.Utils;
 
 namespace Garrarex {
     public class VREyeRaycaster : MonoBehaviour {

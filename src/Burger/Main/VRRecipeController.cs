@@ -556,8 +556,8 @@ namespace Burger.Main
     // バーガー組み立てで最後に配置したパーツを探す
     public GameObject lastDressItem()
     {
-      // lastY is never updated, so every child above y = 0 overwrites lastDress; the result is the
-      // last such child in hierarchy order, not necessarily the highest.
+      // lastY follows the highest child found, so pooled pieces taken back and put again do not
+      // hide the top of the stack.
       float lastY = 0f;
       GameObject lastDress = null;
       foreach (Transform child in this.transform)
@@ -571,6 +571,7 @@ namespace Burger.Main
         if (lastY < child.transform.position.y)
         {
           lastDress = child.gameObject;
+          lastY = child.transform.position.y;
         }
       }
       return lastDress;

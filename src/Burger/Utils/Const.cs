@@ -36,4 +36,24 @@ namespace Burger.Utils
 		public static readonly int FAMALE_Y;
 		public static readonly int PARENT = 4;
 	}
+
+	// ゲームモード（GameSystem.GameMode）
+	public enum GameMode {
+		Easy = 1,
+		Normal = 2,
+		Hard = 3
+	}
+
+	// BGMの種類（0：待機中のBGM0）
+	public enum BGMType {
+		Normal = 1,
+		AddSpeed = 2
+	}
+
+	// 肉の状態（3：空いた焼き場）
+	public enum MeatStatus {
+		Fresh,
+		Grilling,
+		Burnt
+	}
 }

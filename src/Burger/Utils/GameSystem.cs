@@ -109,3 +109,50 @@ public class Meat{
 	}
 
 }
+public class Vans{
+	//バーガー本体オブジェクト
+	public GameObject Hamburger {
+		get;
+		set;
+	}
+	//パテ（1枚目）
+	public GameObject Meat1 {
+		get;
+		set;
+	}
+	//パテ（2枚目）
+	public GameObject Meat2 {
+		get;
+		set;
+	}
+	//チーズ（1枚目）
+	public GameObject Cheese1 {
+		get;
+		set;
+	}
+	//チーズ（2枚目）
+	public GameObject Cheese2 {
+		get;
+		set;
+	}
+	//トマト
+	public GameObject Tomato {
+		get;
+		set;
+	}
+	//レタス
+	public GameObject Lettuce {
+		get;
+		set;
+	}
+	//組み上げたバーガーのバンズ
+	public GameObject VansTop2 {
+		get;
+		set;
+	}
+	//状態（0：組み立て中、1～16：完成したレシピ、-1：提供済み・廃棄）
+	public int Status {
+		get;
+		set;
+	}
+}
