@@ -79,7 +79,7 @@ public static class Scenes
     static void MainScene()
     {
         var game = Obj("GameController").AddComponent<Burger.Main.GameController>();
-        var bgm = new[] { "BGM0", "BGM1", "BGM2" }.Select((n, i) => Obj(n).AddComponent<AudioSource>()).ToArray();
+        var bgm = new[] { "BGM0", "BGM1", "BGM2" }.Select(n => Obj(n).AddComponent<AudioSource>()).ToArray();
         bgm[1].enabled = bgm[2].enabled = false;
         var activeSE = Obj("ActiveSE").AddComponent<AudioSource>();
 

@@ -226,7 +226,7 @@ namespace UnityEngine
     public static class Host
     {
         public static readonly List<string> Errors = new List<string>();
-        public static float FrameSeconds = 1f / 60;
+        const float FrameSeconds = 1f / 60;
 
         public static void Register(string scene, Action build) => Engine.builders[scene] = build;
 

@@ -9,8 +9,8 @@ public class CustomerTests : Play
     static void Prefabs(GameController game, System.Action<CustomerController> set) =>
         game.order_settings.m_Customer.ForEach(c => set(c.GetComponent<CustomerController>()));
 
-    static int Points(int code) =>
-        Recipe(code).Sum(i => i == "Cheese" ? 20 : i == "Meat" ? 30 : 30) + (Recipe(code).Contains("Meat") ? 20 : 0);
+    /// <summary>50 the first patty, 30 each further one, 20 a cheese, 30 the tomato, 30 the lettuce.</summary>
+    static int Points(int code) => 20 + Recipe(code).Sum(item => item == "Cheese" ? 20 : 30);
 
     [Fact]
     public void CustomerWalksUpOrdersAndTheTrayCountsDown()
