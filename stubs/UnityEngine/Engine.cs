@@ -233,9 +233,9 @@ namespace UnityEngine
         /// <summary>Clears every object, those kept across loads too, and loads the scene.</summary>
         public static void Start(string scene)
         {
-            foreach (var root in Engine.roots.ToArray()) { root.keep = false; Engine.doomed.Add(root); }
+            Engine.roots.ForEach(root => root.keep = false);
             Engine.pendingScene = scene;
-            Engine.Frame();
+            Engine.Load();
         }
 
         /// <summary>Runs frames in real time for the given seconds, at least one.</summary>
