@@ -182,9 +182,11 @@ namespace Garrarex {
                         this.URL ("/api/view_events"),
                         postData,
                         this.AuthorizationHeader ())) {
-                this.createEventParameters.Clear ();
-
                 yield return www;
+                if (string.IsNullOrEmpty (www.error)) {
+                    this.createEventParameters.RemoveRange (
+                            0, createEventParameter.view_events.Length);
+                }
                 callback (www);
             }
         }
@@ -193,7 +195,7 @@ namespace Garrarex {
         private string URL(
                 string resource) {
 
-            return string.Format ("http://{0}/{1}", this.hostname, resource);
+            return string.Format ("https://{0}{1}", this.hostname, resource);
         }
 
         Dictionary<string, string> Header(

@@ -180,7 +180,7 @@ namespace Garrarex {
                 end_at.ToUniversalTime ().Subtract (time).TotalSeconds -
                 duration;
 
-            this.apiClient.CreateEvent (event_code, start_at, duration);
+            this.apiClient.CreateEvent (event_code, start_at, duration * 1000);
         }
 
         private void FlushCreateEvent () {

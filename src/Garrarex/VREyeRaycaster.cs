@@ -85,6 +85,7 @@ namespace Garrarex {
 
         private void DeactiveLastInteractible () {
             if (this.m_LastInteractible == null) {
+                this.duration = 0.0f;
                 return;
             }
 

@@ -25,6 +25,17 @@ public class CustomerTests : Play
         Until(() => order.Customer.transform.position == Find("WaitPoint/WaitPoint0").transform.position);
     }
 
+    [Fact]
+    public void NextCustomerTakesTheNextCashPointAndTray()
+    {
+        var game = InMain(null, 2);
+        game.order_settings.m_EasyVisitSpan = 1;
+        Prefabs(game, c => c.m_OrderTimeSpan = 1.5f);
+        Choose("Easy");
+        Until(() => GameSystem.OrderList.Count == 2, 6);
+        Assert.Equal(new[] { "Tray0", "Tray1" }, GameSystem.OrderList.Select(o => o.Tray.name));
+    }
+
     [Theory]
     [InlineData(0, new[] { 1, 2 }, new[] { 40f, 60 })]
     [InlineData(1, new[] { 1, 2 }, new[] { 60f, 40 })]

@@ -96,6 +96,7 @@ public class KitchenTests : Play
         Put("Cheese");
         var vans = GameSystem.VansList[0];
         Assert.True(vans.Cheese1.activeSelf && vans.Meat1.activeSelf);
+        Assert.Equal(Find("Vans0/VansBottom").transform.position.y + 0.5f, vans.Meat1.transform.position.y);
         Assert.True(vans.Cheese1.transform.position.y > vans.Meat1.transform.position.y);
     }
 

@@ -44,6 +44,18 @@ public class MainTests : Play
     }
 
     [Fact]
+    public void ModeTakenAgainShowsItsOwnBoxes()
+    {
+        var game = InMain("Easy");
+        GameSystem.GameMode = (int)GameMode.Normal;
+        game.InitOrder();
+        Assert.NotNull(Find("Box1"));
+        GameSystem.GameMode = (int)GameMode.Hard;
+        game.InitOrder();
+        Assert.NotNull(Find("Box2"));
+    }
+
+    [Fact]
     public void TimeLimitCountsDownChangesMusicAndEndsInResult()
     {
         var game = InMain(null);

@@ -32,6 +32,12 @@ public class OtherTests : Play
             Until(() => GarrarexServer.Sessions.Values.Contains("Title"));
             Host.Pause(false);
             Until(() => GarrarexServer.Sessions.Count == 3);
+            // Scenery: a collider with no interactive item.
+            var wall = new GameObject("Wall");
+            wall.AddComponent<BoxCollider>();
+            wall.transform.position = new Vector3(0, -4, 10);
+            Program.Look("Wall");
+            Host.Run(1);
             Program.Look("Start");
             Host.Run(0.5f);
             Program.Look("RankingButton");
@@ -39,10 +45,11 @@ public class OtherTests : Play
             Program.Look("Menu");
             Until(() => GarrarexServer.Events.Count > 0, 32);
             Assert.Equal("Start", GarrarexServer.Events.Single().code);
+            Assert.InRange(GarrarexServer.Events.Single().duration, 400, 900);
         }
         finally
         {
-            server.Stop();
+            server.StopAsync().Wait();
             Environment.SetEnvironmentVariable("GARRAREX_HOST", "localhost:1");
         }
     }

@@ -236,15 +236,18 @@ namespace Burger.Main
         private Transform LastCustomerPos()
 	    {
 		    // A lone customer always takes the first spot of the current list, without checking
-		    // claims.
+		    // claims, and claims it through movePos and waitIndex for the next customer.
 		    if (GameSystem.CustomerList.Count == 1)
 		    {
+			    waitIndex = 0;
 			    if ( !OrderFlag )
 			    {
+				    this.movePos = CashPoint[0].position;
 					return CashPoint[0];
 			    }
 			    else
 			    {
+				    this.movePos = WaitPoint[0].position;
 				    return WaitPoint[0];
 			    }
 		    }

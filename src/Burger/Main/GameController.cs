@@ -163,7 +163,7 @@ namespace Burger.Main {
 		/// </summary>
 		public void InitOrder () {
 			// GameMode comes from ModeSelect.m_GameMode. Easy hides both order boxes, Normal hides
-			// only the second, and Hard leaves both as they are.
+			// only the second, and Hard shows both, so a mode taken again sets its own.
 			switch(GameSystem.GameMode){
 			case (int)GameMode.Easy:
 				m_MaxCustomer = 1;
@@ -179,12 +179,16 @@ namespace Burger.Main {
 				break;
 			case (int)GameMode.Normal:
 				m_MaxCustomer = 3;
+				order_settings.m_Box1.SetActive(true);
 				if (order_settings.m_Box2.activeSelf){
 					order_settings.m_Box2.SetActive(false);
 				}
 				GameSystem.CustomerTimeSpan = new TimeSpan (0, 0, order_settings.m_NormalVisitSpan); //次の接客までの時間(間隔)
 				break;
 			case (int)GameMode.Hard:
+				m_MaxCustomer = 5;
+				order_settings.m_Box1.SetActive(true);
+				order_settings.m_Box2.SetActive(true);
 				GameSystem.CustomerTimeSpan = new TimeSpan (0, 0, order_settings.m_HardVisitSpan); //次の接客までの時間(間隔)
 				break;
 			// Mode 0 or any unknown value uses the Normal interval but keeps whatever

@@ -143,6 +143,10 @@ namespace Burger.Main
                 case 2:
                     GameSystem.MeatCount = GameSystem.MeatCount - 1;
                     GameSystem.MeatList[Id].Status = 3;
+                    if (GameSystem.MeatCount == 0)
+                    {
+                        GameObject.FindWithTag("GrillParticle").gameObject.SetActive(false);
+                    }
                     // Deactivated rather than destroyed, unlike status 1.
                     gameObject.SetActive(false);
 

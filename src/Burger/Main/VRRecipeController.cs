@@ -420,9 +420,7 @@ namespace Burger.Main
       // 待ち時間の少ないオーダーからソート
       GameSystem.OrderList.Sort((Order limit1, Order limit2) =>
       {
-        // LimitTime is cut to int, so orders whose times differ only in the fraction compare
-        // equal.
-        return (int)limit1.LimitTime - (int)limit2.LimitTime;
+        return limit1.LimitTime.CompareTo(limit2.LimitTime);
       });
 
       // 対象のオーダーを取得
@@ -562,8 +560,9 @@ namespace Burger.Main
       GameObject lastDress = null;
       foreach (Transform child in this.transform)
       {
-        // The closing bun is skipped so it is not taken as the top of the stack.
-        if (child.gameObject.name == "VansTop")
+        // The closing bun and hidden pieces (taken back or left from the last burger) are skipped
+        // so they are not taken as the top of the stack.
+        if (child.gameObject.name == "VansTop" || !child.gameObject.activeSelf)
         {
           // バンズの最上位のパテは含まない
           continue;
