@@ -49,7 +49,7 @@ public class OtherTests : Play
         }
         finally
         {
-            server.StopAsync().Wait();
+            ((IDisposable)server).Dispose();
             Environment.SetEnvironmentVariable("GARRAREX_HOST", "localhost:1");
         }
     }
