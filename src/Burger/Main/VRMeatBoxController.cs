@@ -91,7 +91,7 @@ namespace Burger.Main
                     // indices equal to each VRMeatController Id.
                     if (meat.Status == 3)
                     {
-                        meat.Status = 0;
+                        meat.Status = (int)MeatStatus.Fresh;
                         // Lifts the patty one unit so it drops back onto the grill and triggers
                         // the collision sound.
                         meat.MeatObj.transform.position = meat.MeatObj.transform.position + Vector3.up * 1;
@@ -136,7 +136,7 @@ namespace Burger.Main
             meatAdd.GetComponent<VRMeatController>().SetId(GameSystem.MeatList.Count);
 
             GameSystem.MeatCount +=1 ;
-            GameSystem.MeatList.Add(new Meat() { MeatObj = meatAdd, Status = 0, LastCheckTime = DateTime.Now });
+            GameSystem.MeatList.Add(new Meat() { MeatObj = meatAdd, Status = (int)MeatStatus.Fresh, LastCheckTime = DateTime.Now });
 
             GrillParticleStart();
 

@@ -114,11 +114,11 @@ namespace Burger.Main
         public void getMeat()
         {
 
-            // Status 1 is picked up into the hand; status 2 is removed without being held; other
-            // statuses ignore the click.
+            // A grilled patty is picked up into the hand; a burnt one is removed without being
+            // held; other statuses ignore the click.
             switch (GameSystem.MeatList[Id].Status)
             {
-                case 1:
+                case (int)MeatStatus.Grilling:
 
                     if(GameSystem.Item != null)
                     {
@@ -140,7 +140,7 @@ namespace Burger.Main
 
                     break;
 
-                case 2:
+                case (int)MeatStatus.Burnt:
                     GameSystem.MeatCount = GameSystem.MeatCount - 1;
                     GameSystem.MeatList[Id].Status = 3;
                     if (GameSystem.MeatCount == 0)
