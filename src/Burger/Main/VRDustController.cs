@@ -6,9 +6,7 @@ using Burger.Utils;
 namespace Burger.Main
 {
     /// <summary>
-    /// /// <summary>
     /// ゴミ箱クリック処理
-    /// </summary>
     /// </summary>
     public class VRDustController : MonoBehaviour
     {

@@ -13,15 +13,11 @@ namespace Burger.Test
     public class ShotController : MonoBehaviour
     {
         /// <summary>
-        /// /// <summary>
         /// レティクル・矢印を表示する中心位置
-        /// </summary>
         /// </summary>
         private Vector3 center;
         /// <summary>
-        /// /// <summary>
         /// リロードボタン（矢印が）押されたかどうか
-        /// </summary>
         /// </summary>
         private bool isPushReloadButton = false;
 

@@ -67,9 +67,6 @@ namespace Burger.Utils {
 	}
 
 }
-/// <summary>
-/// Percent is not read anywhere in the shown files.
-/// </summary>
 public class OrderBurger {
 	//注文コード
 	public int OrderNo {
