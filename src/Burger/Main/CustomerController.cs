@@ -401,9 +401,7 @@ namespace Burger.Main
 
             var save_time_per = 1 - m_Stress;
 
-            var s_time = save_time * save_time_per;
-
-            return s_time;
+            return save_time * save_time_per;
 
         }
 

@@ -20,8 +20,7 @@ namespace Burger.Result{
 			float bonus = GameSystem.MaxCombo * m_ComboBonusAdd;
 			// The bonus is max combo times m_ComboBonusAdd, rounded into the score; e.g. score
 			// 1200 with combo 15 at 10 gives 1350.
-			double new_score = Mathf.Round(GameSystem.Score + bonus);
-			GameSystem.Score = (int)new_score;
+			GameSystem.Score = (int)Mathf.Round(GameSystem.Score + bonus);
 
 			int hight_score = GameSystem.GetHighScore();
 
