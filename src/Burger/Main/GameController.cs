@@ -486,16 +486,16 @@ namespace Burger.Main {
 			TextMesh score_text = child_combo.transform.FindChild ("score").GetComponent<TextMesh> (); 
 			TextMesh score_text_shadow = child_combo.transform.FindChild ("score_shadow").GetComponent<TextMesh> (); 
 			TextMesh combo_text = child_combo.transform.FindChild ("combo").GetComponent<TextMesh> (); 
-			TextMesh combo_text_shadonw = child_combo.transform.FindChild ("combo_shadow").GetComponent<TextMesh> (); 
+			TextMesh combo_text_shadow = child_combo.transform.FindChild ("combo_shadow").GetComponent<TextMesh> (); 
 			if(cool_flag){
 				combo_text.text = GameSystem.Combo.ToString ()+ " Combo";
-				combo_text_shadonw.text = GameSystem.Combo.ToString()+ " Combo";
+				combo_text_shadow.text = GameSystem.Combo.ToString()+ " Combo";
 			}else{
 				combo_text.text = string.Empty;
-				combo_text_shadonw.text = string.Empty;
+				combo_text_shadow.text = string.Empty;
 			}
-			score_text.text = score.ToString();
-			score_text_shadow.text = score.ToString();
+			score_text.text = score;
+			score_text_shadow.text = score;
 			yield return new WaitForSeconds(1.0f);
 			Destroy(score_canvas);
 		}
