@@ -266,8 +266,8 @@ namespace Burger.Main {
 				GameSystem.GameOverFlag = true;
 				Hand.SetActive(false);
 			}else{
-				int min = (int)(main_setting.m_LimitTime);
-				score_settings.m_TimeText.text = min.ToString();
+				int sec = (int)(main_setting.m_LimitTime);
+				score_settings.m_TimeText.text = sec.ToString();
 			}
 		}
 		private IEnumerator GameOverSet(){
@@ -284,9 +284,9 @@ namespace Burger.Main {
 		private void CustomerAdd(){
 			// customerPastTime starts as DateTime.MinValue, so the first customer appears on the
 			// first update. This uses wall-clock time, so Time.timeScale does not affect it.
-			TimeSpan vel = DateTime.Now - customerPastTime; //前回注文からの経過時間
+			TimeSpan elapsed = DateTime.Now - customerPastTime; //前回注文からの経過時間
 			//注文オブジェクト追加
-			if (vel > GameSystem.CustomerTimeSpan && GameSystem.CustomerList.Count < order_settings.m_MaxCustomerCount) {
+			if (elapsed > GameSystem.CustomerTimeSpan && GameSystem.CustomerList.Count < order_settings.m_MaxCustomerCount) {
 				//ランダムに新規注文
 				int instanceNo = UnityEngine.Random.Range (0, m_MaxCustomer);
 				// A null prefab slot skips this round without resetting the timer, so another
@@ -369,13 +369,13 @@ namespace Burger.Main {
 			foreach(Meat item in GameSystem.MeatList){
 				// Each meat holds its own timestamp, and it is reset at every state change, so
 				// both spans count from the previous transition.
-				TimeSpan vel = DateTime.Now - item.LastCheckTime;//経過時間
+				TimeSpan elapsed = DateTime.Now - item.LastCheckTime;//経過時間
 				switch(item.Status){
 				case (int)MeatStatus.Fresh:
 					// The (int) cast drops the fraction, so GrillSpan 5.9 waits 5 s. Because the
 					// check is strictly greater, the change comes just after the span ends.
 					TimeSpan meatGrillSpan = new TimeSpan (0, 0, (int)meat_settings.GrillSpan); //次の調理完了までの時間(間隔)
-					if(vel > meatGrillSpan){
+					if(elapsed > meatGrillSpan){
 						item.Status = (int)MeatStatus.Grilling;
 						item.MeatObj.SetActive(false);
 						if(item.GrillMeatObj != null){
@@ -398,7 +398,7 @@ namespace Burger.Main {
 					// LastCheckTime is not reset on burning, and Burnt has no case here, so a
 					// burnt meat changes no further.
 					meatGrillSpan = new TimeSpan (0, 0, (int)meat_settings.BurnSpan); //次の調理完了までの時間(間隔)
-					if(vel > meatGrillSpan){
+					if(elapsed > meatGrillSpan){
 						item.Status = (int)MeatStatus.Burnt;
 						item.GrillMeatObj.SetActive(false);
 						if(item.BurntMeatObj != null){
