@@ -11,10 +11,10 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.Json;
-using System.Threading;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 public static class GarrarexServer
@@ -28,9 +28,9 @@ public static class GarrarexServer
     public static void Main(string[] args)
     {
         string address = args.FirstOrDefault() ?? Environment.GetEnvironmentVariable("GARRAREX_HOST") ?? "localhost:8780";
-        Start(address);
+        var app = Start(address);
         Console.WriteLine("Garrarex stand-in listening on https://" + address + "/");
-        Thread.Sleep(Timeout.Infinite);
+        app.WaitForShutdown();
     }
 
     public static WebApplication Start(string address)
